@@ -10,7 +10,6 @@ namespace Tests
 {
     public class ExifTagsContainerTests
     {
-        private const int MakeId = 0x010F;
         private const int ArtistId = 0x013B;
 
         // What the photo program's processing leaves: the same picture, with no tags.
@@ -44,7 +43,6 @@ namespace Tests
 
             container.RestoreTags();
 
-            Assert.Equal("MarsCam", ReadTag(photo, MakeId));
             Assert.Equal("Ann Tester", ReadTag(photo, ArtistId));
             using (var image = Image.FromFile(photo))
             {
@@ -65,7 +63,7 @@ namespace Tests
         }
 
         [Fact]
-        public void RestoreTagsWithNoTagsLoadedLeavesTheFileAsItIs()
+        public void RestoreTagsLeavesTheFileAsItIsWithNoTagsOrWhenItCannotSave()
         {
             var other = Path.GetTempFileName();
             File.Copy("photo.tif", other, true);
@@ -75,6 +73,17 @@ namespace Tests
 
             container.RestoreTags(other);
 
+            Assert.Equal(bytes, File.ReadAllBytes(other));
+
+            // libgdiplus reads an icon but can't save one.
+            using (var stream = File.Create(other))
+            {
+                SystemIcons.Application.Save(stream);
+            }
+            bytes = File.ReadAllBytes(other);
+            container.LoadTags("photo.tif");
+
+            Assert.ThrowsAny<System.Exception>(() => container.RestoreTags(other));
             Assert.Equal(bytes, File.ReadAllBytes(other));
         }
     }

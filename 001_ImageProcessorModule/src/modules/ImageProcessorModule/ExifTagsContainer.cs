@@ -77,7 +77,11 @@ namespace ImageProcessorModule
                 }
                 catch (Exception)
                 {
-                    FallbackSave(image, tempFileName, fileName == sourcefileName);
+                    if (!FallbackSave(image, tempFileName, fileName == sourcefileName))
+                    {
+                        File.Delete(tempFileName);
+                        throw;
+                    }
                 }
             }
             
@@ -85,13 +89,14 @@ namespace ImageProcessorModule
             File.Delete(tempFileName);
         }
 
-        private void FallbackSave(Image image, string fileName, bool preserveFormat)
+        private bool FallbackSave(Image image, string fileName, bool preserveFormat)
         {
             Log.Warn("There was an error saving an image. Starting fallback save.");
             var idList = image.PropertyIdList;
 
             Array.ForEach(idList, image.RemovePropertyItem);
             var excludedPropIds = new List<int>();
+            var saved = false;
 
             foreach (var tag in Tags)
             {
@@ -113,6 +118,7 @@ namespace ImageProcessorModule
                     {
                         image.Save(fileName);
                     }
+                    saved = true;
                     
                 }
                 catch (Exception ex)
@@ -128,6 +134,7 @@ namespace ImageProcessorModule
             {
                 Log.WarnFormat("Excluded property id: {0}", excludedPropertyId);
             }
+            return saved;
         }
     }
 }
