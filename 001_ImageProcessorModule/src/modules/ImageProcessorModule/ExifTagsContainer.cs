@@ -96,7 +96,6 @@ namespace ImageProcessorModule
 
             Array.ForEach(idList, image.RemovePropertyItem);
             var excludedPropIds = new List<int>();
-            var saved = false;
 
             foreach (var tag in Tags)
             {
@@ -118,7 +117,6 @@ namespace ImageProcessorModule
                     {
                         image.Save(fileName);
                     }
-                    saved = true;
                     
                 }
                 catch (Exception ex)
@@ -134,7 +132,7 @@ namespace ImageProcessorModule
             {
                 Log.WarnFormat("Excluded property id: {0}", excludedPropertyId);
             }
-            return saved;
+            return excludedPropIds.Count < Tags.Length;
         }
     }
 }
