@@ -92,9 +92,8 @@ namespace ImageProcessorModule
         private bool FallbackSave(Image image, string fileName, bool preserveFormat)
         {
             Log.Warn("There was an error saving an image. Starting fallback save.");
-            var idList = image.PropertyIdList;
 
-            Array.ForEach(idList, image.RemovePropertyItem);
+            Array.ForEach(image.PropertyIdList, image.RemovePropertyItem);
             var excludedPropIds = new List<int>();
 
             foreach (var tag in Tags)
